@@ -154,9 +154,7 @@ namespace DEMOAP2
 
             APIMethods.Rect VideoShowRect = new APIMethods.Rect();
             APIMethods.GetWindowRect(this.Handle, out VideoShowRect);
-            // Width and height count both edge pixels, so a window from Left 100 to Right 755
-            // gives 656.
-            int ret = APIMethods.SetDisplayPosition(m_nDevInstanceId, this.Handle, 0, 0, (VideoShowRect.Right - VideoShowRect.Left + 1), (VideoShowRect.Bottom - VideoShowRect.Top + 1));
+            int ret = APIMethods.SetDisplayPosition(m_nDevInstanceId, this.Handle, 0, 0, (VideoShowRect.Right - VideoShowRect.Left), (VideoShowRect.Bottom - VideoShowRect.Top));
             return ret;
         }
 

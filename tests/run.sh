@@ -18,10 +18,10 @@ check() {
 
 starts() {
   printed "API InitalizeDeviceAndSource(0, 3, 16) = 0
-API SetDisplayPosition(0, WND, 0, 0, 401, 301) = 0
+API SetDisplayPosition(0, WND, 0, 0, 400, 300) = 0
 API StartPlay(0) = 0
 API SetVolumeValue(0, 70) = 0
-API SetDisplayPosition(0, WND, 0, 0, 401, 301) = 0" || return 1
+API SetDisplayPosition(0, WND, 0, 0, 400, 300) = 0" || return 1
   window=$(xwininfo -tree -id "$(grep -om1 '0x[0-9a-f]*' "$out")" | awk '/Parent window id/ { print $4 }')
   xwininfo -id "$window" | grep -q -- '-geometry 400x300+20+30$'
 }
@@ -31,7 +31,7 @@ hotkeys() {
   xdotool keydown KP_Subtract sleep 0.1 keyup KP_Subtract \
     keydown ctrl KP_Subtract sleep 0.1 keyup KP_Subtract ctrl \
     keydown ctrl KP_Add sleep 0.1 keyup KP_Add ctrl
-  printed "401, 301) = 0
+  printed "400, 300) = 0
 [Up] Subtract, Control
 API SetVolumeValue(0, 0) = 0
 [Up] Add, Control
@@ -40,7 +40,7 @@ API SetVolumeValue(0, 70) = 0"
 
 resizes() {
   xdotool windowsize "$window" 500 400
-  printed "API SetDisplayPosition(0, WND, 0, 0, 501, 401) = 0"
+  printed "API SetDisplayPosition(0, WND, 0, 0, 500, 400) = 0"
 }
 
 closes() {
