@@ -18,7 +18,7 @@ namespace DEMOAP2
         private int m_nDevInstanceId = -1;
         # region form message
 
-        private const int WM_CLOSE = 0x0001;
+        private const int WM_CLOSE = 0x0010;
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
