@@ -94,15 +94,14 @@ namespace DEMOAP2
             {
                 if (!Play())
                 {
-                    // The close handler ignores its arguments, so it is reused here to release the
-                    // device.
-                    Form1_FormClosed(null, null);
+                    // Closing runs the close handler, which releases the device.
+                    this.Close();
                 }
 
             }
             else
             {
-                this.Dispose();
+                this.Close();
             }
         }
 
